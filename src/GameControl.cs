@@ -1,4 +1,4 @@
-using ReplayMode;
+using static ReplayMode;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
