@@ -62,8 +62,8 @@ namespace UnityEngine
 		Vector3[] points = new Vector3[0];
 		float startWidth, endWidth;
 
-		public Color startColor { get; private set; }
-		public Color endColor { get; private set; }
+		public Color startColor { get; private set; } = Color.white;
+		public Color endColor { get; private set; } = Color.white;
 		public int positionCount { get { return points.Length; } }
 		public Vector3 GetPosition(int index) { return points[index]; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
