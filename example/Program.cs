@@ -66,7 +66,7 @@ static void Show()
 		LineRenderer line = go.GetComponent<LineRenderer>();
 		MeshFilter mesh = go.GetComponent<MeshFilter>();
 		Menu button = go.GetComponent<Menu>();
-		string where = $"{go.name} at {(Vector2)go.transform.position}";
+		string where = $"{go.name} at {(Vector2)go.transform.position}" + (Mathf.Abs(go.transform.lossyScale.x - 1) > 0.01f ? $" x{go.transform.lossyScale.x:F2}" : "");
 		if (sprite != null && sprite.sprite != null) Console.WriteLine($"  {where}: {sprite.sprite.name}, {sprite.color}");
 		if (text != null) Console.WriteLine($"  {where}: \"{text.text}\", {text.color}");
 		if (line != null && line.positionCount > 0) Console.WriteLine($"  {where}: line of {line.positionCount} points from {(Vector2)line.GetPosition(0)} to {(Vector2)line.GetPosition(line.positionCount - 1)}, {line.startColor}");

@@ -30,7 +30,7 @@ public static class Scene
 		music.Replay = new AudioMixerSnapshot { name = "Replay", audioMixer = mixer };
 		new GameObject("Replay").AddComponent<ReplayMode>();
 
-		GameObject goalGo = Place("Goal", 0, -6, null, "goal");
+		GameObject goalGo = Place("Goal", 0, -6.2f, null, "goal");
 		goalGo.layer = 11;
 		goalGo.transform.rotation = Quaternion.Euler(0, 0, 180);
 		goalGo.AddComponent<Rigidbody2D>().drag = 5;
@@ -55,8 +55,8 @@ public static class Scene
 
 		control.PlanetPrefab = Engine.Prefab("Planet");
 		GumBall planet = control.PlanetPrefab.AddComponent<GumBall>();
-		planet.SideSize = 1.8f;
-		planet.Density = 1;
+		planet.SideSize = 2.6f;
+		planet.Density = 1.5f;
 		planet.TotalMass = 20;
 		planet.CenterFrequency = 2;
 		planet.CompressionMult = 3;

@@ -10,7 +10,15 @@ namespace UnityEngine
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		/// <summary>The camera on the object tagged MainCamera.</summary>
-		public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera"); } }
+		public static Camera main
+		{
+			get
+			{
+				if (found == null || found.tag != "MainCamera") found = Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera");
+				return found;
+			}
+		}
+		static Camera found;
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
