@@ -34,10 +34,7 @@ public static class Scene
 		goalGo.layer = 11;
 		goalGo.transform.rotation = Quaternion.Euler(0, 0, 180);
 		goalGo.AddComponent<Rigidbody2D>().drag = 5;
-		BoxCollider2D mouth = goalGo.AddComponent<BoxCollider2D>();
-		mouth.isTrigger = true;
-		mouth.offset = new Vector2(0, 1.3f);
-		mouth.size = new Vector2(1.6f, 2.6f);
+		Trigger(goalGo, 1.6f, 2.6f).offset = new Vector2(0, 1.3f);
 		Goal goal = goalGo.AddComponent<Goal>();
 		goal.GoalTop = Place("GoalTop", 0, 2.6f, goalGo.transform, null).transform;
 		goal.GoalBottom = Place("GoalBottom", 0, 0, goalGo.transform, null).transform;
@@ -233,14 +230,21 @@ public static class Scene
 		return score;
 	}
 
+	/// <summary>A box that is touched, not hit: the buttons, bars and goal mouth stop nothing.</summary>
+	static BoxCollider2D Trigger(GameObject go, float width, float height)
+	{
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.isTrigger = true;
+		box.size = new Vector2(width, height);
+		return box;
+	}
+
 	/// <summary>A button: a trigger collider for clicks, and a sprite, colour and description per order.</summary>
 	static T Button<T>(string name, float x, float y, Transform parent, KeyCode key, Menu.Order[] orders, params string[] descriptions) where T : Menu, new()
 	{
 		GameObject go = Place(name, x, y, parent, null);
 		go.AddComponent<SpriteRenderer>();
-		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.isTrigger = true;
-		box.size = new Vector2(2, 2);
+		Trigger(go, 2, 2);
 		T menu = go.AddComponent<T>();
 		menu.ButtonToPress = key;
 		menu.Orders = orders;
@@ -255,12 +259,9 @@ public static class Scene
 	static void Volume(string name, float y, VolumeBar.MixerGroup group)
 	{
 		GameObject go = Place(name, 0, y, null, "volume bar");
-		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.isTrigger = true;
-		box.size = new Vector2(8, 1);
 		VolumeBar bar = go.AddComponent<VolumeBar>();
 		bar.Groupe = group;
-		bar.BarCol = box;
+		bar.BarCol = Trigger(go, 8, 1);
 		bar.Dot = Place("Dot", 0, 0, go.transform, "volume dot").transform;
 		bar.volume = 3;
 	}

@@ -118,7 +118,7 @@ namespace UnityEngine
 	{
 		public Vector2 relativeVelocity;
 		public Rigidbody2D rigidbody;
-		public Collider2D collider;
+		internal Collider2D collider;
 		public ContactPoint2D[] contacts;
 		public Transform transform { get { return collider.transform; } }
 		public GameObject gameObject { get { return collider.gameObject; } }

@@ -14,7 +14,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (found == null || found.tag != "MainCamera") found = Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera");
+				if (found == null || found.gameObject.tag != "MainCamera") found = Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.gameObject.tag == "MainCamera");
 				return found;
 			}
 		}
@@ -69,9 +69,9 @@ namespace UnityEngine
 		public Rendering.ShadowCastingMode shadowCastingMode;
 		Vector3[] points = new Vector3[0];
 		float startWidth, endWidth;
+		Color endColor = Color.white;
 
 		public Color startColor { get; private set; } = Color.white;
-		public Color endColor { get; private set; } = Color.white;
 		public int positionCount { get { return points.Length; } }
 		public Vector3 GetPosition(int index) { return points[index]; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
