@@ -56,8 +56,8 @@ namespace UnityEngine
 		public Vector2 offset;
 		internal override bool Holds(Vector2 point)
 		{
-			Vector2 p = (Vector2)transform.InverseTransformPoint(point) - offset;
-			return Mathf.Abs(p.x) <= size.x / 2 && Mathf.Abs(p.y) <= size.y / 2;
+			Nearest(point, out bool inside);
+			return inside;
 		}
 
 		/// <summary>The point of the box nearest a point outside it, or of its nearest side from inside.</summary>
@@ -175,7 +175,6 @@ namespace UnityEngine
 
 		class Spring
 		{
-			public SpringJoint2D joint;
 			public Rigidbody2D a, b;
 			public Vector2 axis;
 			public float bias, gamma, mass, push;
@@ -219,7 +218,7 @@ namespace UnityEngine
 				Vector2 d = (b == null ? j.anchorPoint : (Vector2)b.transform.position) - (Vector2)a.transform.position;
 				float mass = 1 / inverse, omega = 2 * Mathf.PI * j.frequency, k = mass * omega * omega;
 				float gamma = 1 / (h * (2 * mass * j.dampingRatio * omega + h * k));
-				springs.Add(new Spring { joint = j, a = a, b = b, axis = d.normalized, gamma = gamma, bias = (d.magnitude - j.distance) * h * k * gamma, mass = 1 / (inverse + gamma) });
+				springs.Add(new Spring { a = a, b = b, axis = d.normalized, gamma = gamma, bias = (d.magnitude - j.distance) * h * k * gamma, mass = 1 / (inverse + gamma) });
 			}
 
 			Dictionary<(Collider2D, Collider2D), Contact> now = new Dictionary<(Collider2D, Collider2D), Contact>();
@@ -301,7 +300,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour m in b.gameObject.GetComponents<MonoBehaviour>()) Engine.Send(m, message, toB);
 		}
 
-		/// <summary>The touch of two colliders, with its normal from a to b, or null.</summary>
 		/// <summary>A collider as a step sees it: its body, and a circle that holds it.</summary>
 		class Shape
 		{
