@@ -16,6 +16,11 @@ while (!Engine.Quitting && (line = Console.ReadLine()) != null)
 	{
 		case "press":
 		case "release":
+			if (!Enum.GetNames<KeyCode>().Contains(words[1], StringComparer.OrdinalIgnoreCase))
+			{
+				Console.WriteLine("unknown key: " + words[1]);
+				break;
+			}
 			Input.SetKey(Enum.Parse<KeyCode>(words[1], true), words[0] == "press");
 			Engine.Frame();
 			break;

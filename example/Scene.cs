@@ -58,6 +58,7 @@ public static class Scene
 		planet.CenterFrequency = 2;
 		planet.CompressionMult = 3;
 		planet.DeformationScale = 0.1f;
+		planet.BackgroundDensity = 100;
 		planet.BodyMat = new Material { name = "planet" };
 		planet.BodyPHMat = new PhysicsMaterial2D { name = "planet", bounciness = 0.2f };
 		planet.Props = new[] { Prop("tree"), Prop("rock") };
@@ -153,7 +154,7 @@ public static class Scene
 			Button<CenterButton>("KO", 6, 25, null, KeyCode.O, new[] { Menu.Order.KoOn, Menu.Order.KoOff }, "KO on", "KO off")
 		};
 		Button<CenterButton>("CamUp", -16, 9, null, KeyCode.UpArrow, new[] { Menu.Order.CamUp }, "options");
-		Button<CenterButton>("CamDown", -16, 11, null, KeyCode.DownArrow, new[] { Menu.Order.CamDown }, "back");
+		Button<CenterButton>("CamDown", -16, 13, null, KeyCode.DownArrow, new[] { Menu.Order.CamDown }, "back");
 		Button<CenterButton>("CamRight", 16.5f, 0, null, KeyCode.RightArrow, new[] { Menu.Order.CamRight }, "links");
 		Button<CenterButton>("CamLeft", 19, 0, null, KeyCode.LeftArrow, new[] { Menu.Order.CamLeft }, "back");
 		Button<CenterButton>("StudioTwitter", 29.5f, 3, null, KeyCode.Alpha1, new[] { Menu.Order.GoTwitter }, "studio on twitter");
