@@ -214,7 +214,7 @@ public class GumBall : MonoBehaviour, IRewindalble<int>
 		// one interval before the end; with 40 points that is indexes 8, 16, 24 and 32.
 		// RelocateBackGround reads two points either side of each index.
 		int interval = 8;
-		for (int i = interval ; i < smoothpathtemp.Length - interval ; i += interval)
+		for (int i = interval ; i <= smoothpathtemp.Length - interval ; i += interval)
 		{
 			// BackgroundDensity is a percent chance per candidate point; 0 spawns nothing and 100
 			// or more spawns at every one.

@@ -18,7 +18,7 @@ public class MenuTests
 		Assert.True(Play.Ball.transform.position.y < 7.9f);
 		Assert.InRange(Control.GoalSC.transform.position.y, -7, -5.5f);
 		BackGroundProps[] props = Object.FindObjectsOfType<BackGroundProps>().Where(prop => !(prop is Goal)).ToArray();
-		Assert.NotEmpty(props);
+		Assert.Equal(4, props.Length);
 		Assert.All(props, prop => Assert.InRange(((Vector2)prop.transform.position).magnitude, 5, 8));
 		Assert.Equal("1", Control.Timer.Minutes.text);
 		Assert.True(Control.Ko);
