@@ -59,6 +59,7 @@ public static class Scene
 		planet.CompressionMult = 3;
 		planet.DeformationScale = 0.1f;
 		planet.BackgroundDensity = 100;
+		planet.Constraints = RigidbodyConstraints2D.FreezeAll;
 		planet.BodyMat = new Material { name = "planet" };
 		planet.BodyPHMat = new PhysicsMaterial2D { name = "planet", bounciness = 0.2f };
 		planet.Props = new[] { Prop("tree"), Prop("rock") };

@@ -60,11 +60,10 @@ public class CameraMove : MonoBehaviour, IRewindalble<int> {
 		get {
 			return shake;
 		} set { 
+			// Only the change from the last offset moves the camera, so it comes back when the offset
+			// does; during rewind the offset only gets stored.
+			if (! ReplayMode.ReplayControl.Rewind) transform.position += (Vector3)(value - shake); 
 			shake = value;
-
-			// The offset is added on top of the current position and never taken back here; during
-			// rewind it only gets stored.
-			if (! ReplayMode.ReplayControl.Rewind) transform.position += (Vector3)value; 
 		}
 	}
 
@@ -140,6 +139,7 @@ public class CameraMove : MonoBehaviour, IRewindalble<int> {
 			i ++;
 			yield return null;
 		}
+		Shake = Vector2.zero;
 	}
 
 

@@ -55,16 +55,17 @@ public class Display : UI {
 			yield return null;
 		}
 
-		// The callback runs once and is then cleared, so the next batch needs a new one.
-		if(DisplayAsEnded!=null) {
-			DisplayAsEnded();
-			DisplayAsEnded = null;
-		}
-
 		SpritesToShow.Clear();
 		TimesToShow.Clear();
 		Displaying = false;
 		SizeDestination = 0;
+
+		// The callback runs once and is cleared first, so it may queue the next batch or set a new one.
+		if(DisplayAsEnded!=null) {
+			DisplayAction Ended = DisplayAsEnded;
+			DisplayAsEnded = null;
+			Ended();
+		}
 		if(OneShot) Destroy(gameObject);
 	}
 }

@@ -78,6 +78,7 @@ public class GameControl : MonoBehaviour
         else if (Control != this)
         {
             Destroy(this.gameObject);
+            return;
         }
         Physics2D.IgnoreLayerCollision(9, 10);
         Physics2D.IgnoreLayerCollision(8, 11);

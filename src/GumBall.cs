@@ -124,6 +124,9 @@ public class GumBall : MonoBehaviour, IRewindalble<int>
 		// the summed distance into a 0..1 compression.
 		SurfaceRatio = Radius + DeformationScale / DeformationSlopes; 
 
+		CenterRb = gameObject.AddComponent<Rigidbody2D>();
+		CenterRb.mass = CenterMass;
+		CenterRb.constraints = Constraints;
 		CenterCo = gameObject.AddComponent<PolygonCollider2D>();
 		CenterCo.sharedMaterial = BodyPHMat;
 
@@ -405,8 +408,6 @@ public class GumBall : MonoBehaviour, IRewindalble<int>
 			tempSideCo.radius = SideSize / 2;
 			tempSideCo.sharedMaterial = BodyPHMat;
 			tempSideSj = tempSideGo.AddComponent<SpringJoint2D>();
-			// CenterRb is never assigned here, so this spring anchors to a fixed world point
-			// rather than a body.
 			tempSideSj.connectedBody = CenterRb;
 			tempSideSj.distance = Vector3.Distance(transform.position, transform.TransformPoint(tempposition));
 			tempSideSj.dampingRatio = CenterDamp; 
@@ -418,6 +419,7 @@ public class GumBall : MonoBehaviour, IRewindalble<int>
 			// The slider axis points outward along the side's angle, converted from radians and
 			// measured from +x.
 			tempSideSliderJoint.angle = 90 - Angle * 180 / Mathf.PI;
+			tempSideSliderJoint.connectedBody = CenterRb;
 			tempSideSliderJoint.connectedAnchor = tempposition;
 
 			SidesGo.Add(tempSideGo);

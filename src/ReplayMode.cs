@@ -106,11 +106,11 @@ public class ReplayMode : MonoBehaviour
 			{
 				MusicControl.Control.Music.time = MusicControl.Control.Music.clip.length;
 			}
-			// Clamps the last step so Frame lands on 0 instead of going negative, e.g. Frame 2
-			// with speed 3 steps by 2.
-			if (Frame < RewindSpeed) 
+			// Clamps the last step so Frame lands on RewindTime instead of going past it, e.g. Frame 2
+			// with speed 3 and RewindTime 0 steps by 2.
+			if (Frame - RewindTime < RewindSpeed) 
 			{
-				rewindspeed = Frame;
+				rewindspeed = Frame - RewindTime;
 			}
 			Frame -= rewindspeed;
 

@@ -89,7 +89,7 @@ public class ScalableRigidBody : MonoBehaviour
 			transform.localScale = new Vector3 (Size * InitSize, Size * InitSize, Size * InitSize);
 
 			// Only while growing, each touching body is pushed away from this body's centre and
-			// this body gets the sum of the opposite pushes.
+			// this body gets the sum of the opposite pushes; a wall without a body only pushes back.
 			if (SizeSpeed > 0 && ActifScaling) 
 			{
 				Vector2 ForceToApply = Vector2.zero;
@@ -97,7 +97,7 @@ public class ScalableRigidBody : MonoBehaviour
 				for (int i = 0; i < ContactsPos.Count; ++i) 
 				{
 					Vector2 ScaleForce = (RB.position - ContactsPos [i]).normalized * (1 + SizeSpeed) * RB.mass * 50;
-					ContactsRB [i].AddForce (-ScaleForce);
+					if (ContactsRB [i] != null) ContactsRB [i].AddForce (-ScaleForce);
 
 					ForceToApply += ScaleForce;
 				}
@@ -110,8 +110,7 @@ public class ScalableRigidBody : MonoBehaviour
 
 			yield return new WaitForFixedUpdate ();
 		}
-		// Final scale is SizeDestination itself, not multiplied by InitSize as in the loop.
-		transform.localScale = new Vector3 (SizeDestination, SizeDestination, SizeDestination);
+		transform.localScale = new Vector3 (SizeDestination * InitSize, SizeDestination * InitSize, SizeDestination * InitSize);
 		Sizing = false;
 	}
 	#endregion

@@ -28,8 +28,9 @@ public class VolumeBar : MonoBehaviour {
         if (Input.GetMouseButton(0)) {
             if (CheckPos(Input.mousePosition)) {
                 // The bar spans local x -4..4; the cursor is mapped to a whole step, truncated
-                // toward zero.
-                Volume = (int)((((transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition))).x) + 4) / 8 * Step);
+                // toward zero. Held on the step it was pressed on, the level and the buzzer are left alone.
+                float NewVolume = (int)((((transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition))).x) + 4) / 8 * Step);
+                if (NewVolume != volume || Input.GetMouseButtonDown(0)) Volume = NewVolume;
 
             }
         }

@@ -85,7 +85,8 @@ public class WindDancer : MonoBehaviour
     {
         while(true)
         {
-            // The base-to-tip direction is compared with AngleDir to lean the whole figure.
+            // The tip-to-base direction is compared with AngleDir: even at rest this gives a full push
+            // to one side, which keeps the figure dancing about its angle.
             var LineDir     = (BodyRBs[0].position-BodyRBs[Length-1].position).normalized;
             var LineDir90   = new Vector2(-LineDir.y,LineDir.x);
 

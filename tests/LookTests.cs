@@ -60,4 +60,23 @@ public class LookTests
 		Assert.NotEqual(size, sign.localScale.x);
 		Assert.Equal(0.8f, seat.transform.localScale.x, 1);
 	}
+
+	[Fact]
+	public void AScalableBodyEndsAtItsTargetTimesItsStartSizeEvenAgainstAWall()
+	{
+		Play.Load();
+		GameObject body = new GameObject("Body");
+		body.transform.position = new Vector3(30, 0, 0);
+		body.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+		body.AddComponent<Rigidbody2D>().drag = 5;
+		body.AddComponent<CircleCollider2D>();
+		ScalableRigidBody scalable = body.AddComponent<ScalableRigidBody>();
+		scalable.SizeBounce = 0.8f;
+		scalable.SizeFrequency = 0.1f;
+		new GameObject("Wall").AddComponent<BoxCollider2D>().transform.position = new Vector3(30.7f, 0, 0);
+		Play.Press(KeyCode.A);
+		Engine.Run(2);
+		Assert.Equal(1, body.transform.localScale.x);
+		Assert.True(body.transform.position.x < 29.9f);
+	}
 }

@@ -149,6 +149,18 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void TheEndOfADisplayedBatchMayQueueTheNext()
+	{
+		Play.Load();
+		Display display = Control.DisplaySc;
+		display.AddSpriteToQueue(Control.InfosToDisplay[6], 0.5f);
+		display.DisplayAsEnded = () => display.AddSpriteToQueue(Control.InfosToDisplay[7], 1);
+		Engine.Run(1.2f);
+		Assert.Equal("sudden death", display.SpriteDisplay.sprite.name);
+		Assert.Equal(1, display.Size, 1);
+	}
+
+	[Fact]
 	public void TheClockStopsAtZero()
 	{
 		Play.Match(0);
@@ -173,5 +185,10 @@ public class MatchTests
 		Assert.True(Vector2.Distance(popup.transform.position, victim.transform.position) < 3);
 		Engine.Run(2);
 		Assert.True(popup == null);
+		// A hit on a wall without a body is heard too.
+		GameObject wall = new GameObject("Wall");
+		wall.AddComponent<BoxCollider2D>();
+		wall.transform.position = top.position;
+		Assert.DoesNotContain("Exception", Play.Printed(Engine.Frame));
 	}
 }

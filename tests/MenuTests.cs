@@ -28,6 +28,27 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ASecondControlWakingMakesNoSecondWorld()
+	{
+		Play.Load();
+		Object.Instantiate(Control.gameObject);
+		Engine.Frame();
+		Assert.Single(Object.FindObjectsOfType<GumBall>());
+		Assert.Single(Object.FindObjectsOfType<BallScript>());
+		Assert.Equal(4, Object.FindObjectsOfType<Thumb>().Length);
+	}
+
+	[Fact]
+	public void APlanetAwayFromTheCentreKeepsItsSidesRoundItself()
+	{
+		Play.Load();
+		GameObject far = Object.Instantiate(Control.PlanetPrefab, new Vector3(30, 0, 0), Quaternion.identity);
+		Engine.Run(1);
+		float radius = far.GetComponent<GumBall>().Radius;
+		Assert.All(Object.FindObjectsOfType<CircleCollider2D>().Where(side => side.transform.parent == far.transform), side => Assert.InRange(Vector2.Distance(side.transform.position, far.transform.position), radius - 1, radius + 1));
+	}
+
+	[Fact]
 	public void SeatButtonCyclesPlayerComputerAndNone()
 	{
 		Play.Load();

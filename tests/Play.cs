@@ -42,12 +42,13 @@ static class Play
 		return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.name == name);
 	}
 
-	/// <summary>What the game printed while it ran.</summary>
+	/// <summary>What the game printed while it ran, errors included.</summary>
 	public static string Printed(Action run)
 	{
-		TextWriter console = Console.Out;
+		TextWriter console = Console.Out, errors = Console.Error;
 		StringWriter printed = new StringWriter();
 		Console.SetOut(printed);
+		Console.SetError(printed);
 		try
 		{
 			run();
@@ -55,6 +56,7 @@ static class Play
 		finally
 		{
 			Console.SetOut(console);
+			Console.SetError(errors);
 		}
 		return printed.ToString();
 	}

@@ -38,6 +38,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !wasHeld.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && wasHeld.Contains(key); }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseHeld && !mouseWasHeld; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseHeld && mouseWasHeld; }
 
 		public static void SetKey(KeyCode key, bool down)

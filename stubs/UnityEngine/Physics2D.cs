@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum RigidbodyConstraints2D { }
+	public enum RigidbodyConstraints2D { FreezePosition = 3, FreezeAll = 7 }
 
 	public class PhysicsMaterial2D : Object
 	{
@@ -18,9 +18,13 @@ namespace UnityEngine
 		public float mass = 1, drag, angularVelocity, gravityScale = 1;
 		public bool isKinematic, freezeRotation;
 		public Vector2 velocity, centerOfMass;
+		public RigidbodyConstraints2D constraints;
 		internal Vector2 force;
 		internal float torque;
 		internal float? turnTo;
+
+		// A body frozen in place stands as still as a kinematic one.
+		internal bool Fixed { get { return isKinematic || (constraints & RigidbodyConstraints2D.FreezePosition) == RigidbodyConstraints2D.FreezePosition; } }
 
 		public Vector2 position { get { return transform.position; } }
 		public void AddForce(Vector2 f) { force += f; }
@@ -182,7 +186,7 @@ namespace UnityEngine
 
 		static Dictionary<(Collider2D, Collider2D), Contact> touching = new Dictionary<(Collider2D, Collider2D), Contact>();
 
-		static float Inverse(Rigidbody2D body) { return body == null || body.isKinematic ? 0 : 1 / body.mass; }
+		static float Inverse(Rigidbody2D body) { return body == null || body.Fixed ? 0 : 1 / body.mass; }
 		static Vector2 Velocity(Rigidbody2D body) { return body == null ? Vector2.zero : body.velocity; }
 
 		/// <summary>
@@ -192,7 +196,7 @@ namespace UnityEngine
 		internal static void Step(float h)
 		{
 			List<Rigidbody2D> bodies = Object.FindObjectsOfType<Rigidbody2D>().ToList();
-			foreach (Rigidbody2D b in bodies.Where(b => !b.isKinematic))
+			foreach (Rigidbody2D b in bodies.Where(b => !b.Fixed))
 			{
 				b.velocity = (b.velocity + b.force * (h / b.mass)) / (1 + h * b.drag);
 				b.angularVelocity = b.freezeRotation ? 0 : (b.angularVelocity + b.torque * h / b.mass * Mathf.Rad2Deg) / (1 + h * b.drag);
@@ -255,10 +259,10 @@ namespace UnityEngine
 			}
 
 			// A body keeps its own place when its parent body moves: parents are set first.
-			var places = bodies.Select(b => (b, p: b.transform.position, angle: b.turnTo ?? b.transform.rotation.angle + (b.isKinematic ? 0 : b.angularVelocity * h))).ToList();
+			var places = bodies.Select(b => (b, p: b.transform.position, angle: b.turnTo ?? b.transform.rotation.angle + (b.Fixed ? 0 : b.angularVelocity * h))).ToList();
 			foreach (var (b, p, angle) in places.OrderBy(x => Depth(x.b.transform)))
 			{
-				b.transform.position = b.isKinematic ? p : new Vector3(p.x + b.velocity.x * h, p.y + b.velocity.y * h, p.z);
+				b.transform.position = b.Fixed ? p : new Vector3(p.x + b.velocity.x * h, p.y + b.velocity.y * h, p.z);
 				b.transform.rotation = new Quaternion(angle);
 				b.turnTo = null;
 			}
